@@ -8,7 +8,7 @@ namespace Keysight.Uxm.Platform.Messages.Tests
 {
     public class LogDataTests
     {
-        private const uint BoardLoggerId = 2000 + 3 + 1 + 2;
+        private const uint BoardLoggerId = 2000 + 0x030102;
 
         private static MsgBoardStatus Board(string name, string state, AssertState assert, params MsgBoardStatus.InstrumentInfo[] instruments)
         {
@@ -85,6 +85,7 @@ namespace Keysight.Uxm.Platform.Messages.Tests
             Assert.Equal(new[] { LogDataLevel.Info, LogDataLevel.Info, LogDataLevel.Info, LogDataLevel.Error }, logs.Select(l => l.Level));
             Assert.All(logs, l => Assert.Equal(BoardLoggerId, l.LoggerId));
             Assert.All(logs, l => Assert.Equal(l.StatusMessage, l.HistoryMessage));
+            Assert.NotEqual(logs[0].LoggerId, Assert.Single(Board("SPM.APT2.POS1", "Ready", AssertState.Asserted).GetLogData()).LoggerId);
         }
 
         [Fact]
@@ -106,7 +107,7 @@ namespace Keysight.Uxm.Platform.Messages.Tests
             var log = Assert.Single(msg.GetLogData());
 
             Assert.Equal("PPM.APT1.POS1 powered off", log.StatusMessage);
-            Assert.Equal(2000u + 4 + 1 + 1, log.LoggerId);
+            Assert.Equal(2000u + 0x040101, log.LoggerId);
         }
 
         [Fact]

@@ -82,7 +82,7 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
             var Apt = uint.Parse(nameArray[1].Remove(0, 3));          
             var APTPosition = uint.Parse(nameArray[2].Remove(0, 3));
          
-            var id = (uint)boardModel + Apt + APTPosition;
+            var id = ((uint)boardModel << 16) | (Apt << 8) | APTPosition;
                 
            
             return id;
