@@ -34,8 +34,8 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
                 if (_registerParsers.ContainsKey(boardType)) throw new ArgumentException("Configuration error");
 
                 var boardRegisterParsers = new BoardRegisterParsers();
-                boardRegisterParsers.QuestRegistryParsers = new Dictionary<string, SCPIRegisterParser>();
-                boardRegisterParsers.OperRegistryParsers = new Dictionary<string, SCPIRegisterParser>();
+                boardRegisterParsers.QuestRegisterParsers = new Dictionary<string, SCPIRegisterParser>();
+                boardRegisterParsers.OperRegisterParsers = new Dictionary<string, SCPIRegisterParser>();
                 var registerParserNodes = boardNode.Descendants("RegisterParser");
 
                 foreach (var registerParserNode in registerParserNodes)
@@ -44,10 +44,10 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
                     switch (registerParserNode.Attribute("Register").Value)
                     {
                         case "OPER":
-                            boardRegisterParsers.OperRegistryParsers[instrumentName] = new SCPIRegisterParser(registerParserNode);
+                            boardRegisterParsers.OperRegisterParsers[instrumentName] = new SCPIRegisterParser(registerParserNode);
                             break;
                         case "QUEST":
-                            boardRegisterParsers.QuestRegistryParsers[instrumentName] = new SCPIRegisterParser(registerParserNode);
+                            boardRegisterParsers.QuestRegisterParsers[instrumentName] = new SCPIRegisterParser(registerParserNode);
                             break;
                         default:
                             throw new ArgumentException("Configuration Error");
@@ -74,15 +74,15 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
         }
 
         private enum BoardModel { Unknown = 0, ICM = 1, AUXM = 2, SPM = 3, PPM = 4, RFM = 5, SPC = 6, CCTAMC14 = 7, VDTAMC592 = 8, DCB = 9, MSB = 10, VDTAMC702 = 11 }
-        private uint GetBoardIdOffset(string boardname)
+        private uint GetBoardIdOffset(string boardName)
         {
-            var nameArray = boardname.Split('.');
+            var nameArray = boardName.Split('.');
             var boardModel = (BoardModel)Enum.Parse(typeof(BoardModel), nameArray[0], true);
 
-            var Apt = uint.Parse(nameArray[1].Remove(0, 3));          
-            var APTPosition = uint.Parse(nameArray[2].Remove(0, 3));
+            var apt = uint.Parse(nameArray[1].Remove(0, 3));          
+            var aptPosition = uint.Parse(nameArray[2].Remove(0, 3));
          
-            var id = ((uint)boardModel << 16) | (Apt << 8) | APTPosition;
+            var id = ((uint)boardModel << 16) | (apt << 8) | aptPosition;
                 
            
             return id;
@@ -90,8 +90,8 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
 
         struct BoardRegisterParsers
         {
-            internal Dictionary<string, SCPIRegisterParser> OperRegistryParsers;
-            internal Dictionary<string, SCPIRegisterParser> QuestRegistryParsers;
+            internal Dictionary<string, SCPIRegisterParser> OperRegisterParsers;
+            internal Dictionary<string, SCPIRegisterParser> QuestRegisterParsers;
         }
 
         struct BoardStateParseInfo
@@ -123,13 +123,13 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
             {
                 foreach (var info in msg.InstrumentInformation)
                 {
-                    if (boardRegisterParsers.OperRegistryParsers.ContainsKey(info.Name))
+                    if (boardRegisterParsers.OperRegisterParsers.ContainsKey(info.Name))
                     {
-                        logdata.AddRange(boardRegisterParsers.OperRegistryParsers[info.Name].GetLogData(info.OPER));
+                        logdata.AddRange(boardRegisterParsers.OperRegisterParsers[info.Name].GetLogData(info.OPER));
                     }
-                    if (boardRegisterParsers.QuestRegistryParsers.ContainsKey(info.Name))
+                    if (boardRegisterParsers.QuestRegisterParsers.ContainsKey(info.Name))
                     {
-                        logdata.AddRange(boardRegisterParsers.QuestRegistryParsers[info.Name].GetLogData(info.QUEST));
+                        logdata.AddRange(boardRegisterParsers.QuestRegisterParsers[info.Name].GetLogData(info.QUEST));
                     }
                 }
             }

@@ -19,16 +19,16 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
         {
             _stateParser = new Dictionary<string, BoardStateParseInfo>();
 
-            IEnumerable<XElement> pws = MsgConfiguration.GetSingleNode("StateParser").Descendants("Msg");
+            IEnumerable<XElement> stateNodes = MsgConfiguration.GetSingleNode("StateParser").Descendants("Msg");
 
-            foreach (XElement pwState in pws)
+            foreach (XElement stateNode in stateNodes)
             {
                 BoardStateParseInfo logInfo = new BoardStateParseInfo();
 
-                logInfo.Level = (LogDataLevel)System.Enum.Parse(typeof(LogDataLevel), pwState.Attribute("Level").Value,true);
-                logInfo.Format = pwState.Attribute("StringFormatStatus").Value;
+                logInfo.Level = (LogDataLevel)System.Enum.Parse(typeof(LogDataLevel), stateNode.Attribute("Level").Value,true);
+                logInfo.Format = stateNode.Attribute("StringFormatStatus").Value;
 
-                _stateParser[pwState.Attribute("OnState").Value] = logInfo;
+                _stateParser[stateNode.Attribute("OnState").Value] = logInfo;
             }
         }
 

@@ -15,16 +15,16 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
             _logDataFormats = new Dictionary<uint, LogData>();
 
             MsgType builderType = MsgType.GenericText;
-            IEnumerable<XElement> pws = MsgConfiguration.GetSingleNode(builderType.ToString()).Descendants("Msg");
+            IEnumerable<XElement> msgNodes = MsgConfiguration.GetSingleNode(builderType.ToString()).Descendants("Msg");
 
-            foreach (XElement state in pws)
+            foreach (XElement msgNode in msgNodes)
             {
                 LogData logInfo = new LogData();
 
-                logInfo.Level = (LogDataLevel)System.Enum.Parse(typeof(LogDataLevel), state.Attribute("Level").Value);
-                logInfo.StatusMessage = state.Attribute("StringFormatStatus").Value;
+                logInfo.Level = (LogDataLevel)System.Enum.Parse(typeof(LogDataLevel), msgNode.Attribute("Level").Value);
+                logInfo.StatusMessage = msgNode.Attribute("StringFormatStatus").Value;
 
-                _logDataFormats[uint.Parse(state.Attribute("Code").Value)] = logInfo;
+                _logDataFormats[uint.Parse(msgNode.Attribute("Code").Value)] = logInfo;
             }
         }
 
@@ -45,13 +45,13 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
                 return new ILogData[0];
             }
 
-            LogData state = _logDataFormats[msg.Code];
+            LogData logDataFormat = _logDataFormats[msg.Code];
             ILogData logInfo = new LogData()
             {
                 LoggerId = msg.Code,
-                Level = state.Level, 
-                StatusMessage = state.StatusMessage,
-                HistoryMessage = state.StatusMessage,
+                Level = logDataFormat.Level, 
+                StatusMessage = logDataFormat.StatusMessage,
+                HistoryMessage = logDataFormat.StatusMessage,
                 Assert = AssertState.None,
                 TimeStamp = System.DateTime.Now
             };

@@ -19,19 +19,19 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
         {
             _parseInfo = new List<BitParseInfo>();
 
-            IEnumerable<XElement> pws = parserInfo.Descendants("Bit");
+            IEnumerable<XElement> bitNodes = parserInfo.Descendants("Bit");
 
-            foreach (XElement bitState in pws)
+            foreach (XElement bitNode in bitNodes)
             {
-                BitParseInfo parserInfo2;
+                BitParseInfo bitInfo;
 
-                parserInfo2.Level = (LogDataLevel)System.Enum.Parse(typeof(LogDataLevel), bitState.Attribute("Level").Value.Trim());
+                bitInfo.Level = (LogDataLevel)System.Enum.Parse(typeof(LogDataLevel), bitNode.Attribute("Level").Value.Trim());
 
-                string mask = bitState.Attribute("Mask").Value.Trim();
+                string mask = bitNode.Attribute("Mask").Value.Trim();
 
-                parserInfo2.Mask = mask.StartsWith("0x") ? System.Convert.ToUInt32(mask.Substring(2), 16) : System.Convert.ToUInt32(mask, 10);
-                parserInfo2.Message = bitState.Attribute("StringFormatStatus").Value.Trim();
-                _parseInfo.Add(parserInfo2);
+                bitInfo.Mask = mask.StartsWith("0x") ? System.Convert.ToUInt32(mask.Substring(2), 16) : System.Convert.ToUInt32(mask, 10);
+                bitInfo.Message = bitNode.Attribute("StringFormatStatus").Value.Trim();
+                _parseInfo.Add(bitInfo);
             }
         }
 
@@ -43,20 +43,20 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
 
                 if (tempValue > 0)
                 {
-                    ILogData _logInfo = new LogData();
+                    ILogData logInfo = new LogData();
 
-                    _logInfo.Level = bitInfo.Level;
-                    _logInfo.StatusMessage = bitInfo.Message;
+                    logInfo.Level = bitInfo.Level;
+                    logInfo.StatusMessage = bitInfo.Message;
 
-                    if (_logInfo.Level == LogDataLevel.Error || _logInfo.Level == LogDataLevel.Fatal)
+                    if (logInfo.Level == LogDataLevel.Error || logInfo.Level == LogDataLevel.Fatal)
                     {
-                        if (_logInfo.Assert == AssertState.Deasserted)
+                        if (logInfo.Assert == AssertState.Deasserted)
                         {
-                            _logInfo.Level = LogDataLevel.Warning;
+                            logInfo.Level = LogDataLevel.Warning;
                         }
                     }
 
-                    yield return _logInfo;
+                    yield return logInfo;
                 }
             }
         }

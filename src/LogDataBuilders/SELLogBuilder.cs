@@ -21,12 +21,12 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
 
         private SELLogBuilder()
         {
-            var SELParsers = MsgConfiguration.GetSingleNode("SELParsers");
-            _baseParser = new SELParser(SELParsers);
-            _thresholdParser = new SELThresholdParser(SELParsers);
-            _psmParser = new SELPSMParser(SELParsers);
-            _buttonParser = new SELButtonParser(SELParsers);
-            _sensorErrorParser = new SELSensorErrorParser(SELParsers);
+            var parsersConfig = MsgConfiguration.GetSingleNode("SELParsers");
+            _baseParser = new SELParser(parsersConfig);
+            _thresholdParser = new SELThresholdParser(parsersConfig);
+            _psmParser = new SELPSMParser(parsersConfig);
+            _buttonParser = new SELButtonParser(parsersConfig);
+            _sensorErrorParser = new SELSensorErrorParser(parsersConfig);
         }
 
         public ILogData[] GetLogData(MsgPlatformEvent msg)

@@ -105,9 +105,9 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
                     }
                 }
 
-                SELFieldParser parserInfo2 = new SELFieldParser(name, index, length, mask, numberConverter);
+                SELFieldParser field = new SELFieldParser(name, index, length, mask, numberConverter);
 
-                Fields.Add(parserInfo2);
+                Fields.Add(field);
             }
         }
 

@@ -16,14 +16,14 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
             XElement config = MsgConfiguration.GetSingleNode(builderType.ToString());
             _serviceStateParsers = new List<ServiceStateParser>();
 
-            IEnumerable<XElement> pws = config.Descendants("Msg");
+            IEnumerable<XElement> stateNodes = config.Descendants("Msg");
 
-            foreach (XElement state in pws)
+            foreach (XElement stateNode in stateNodes)
             {
-                ServiceStateParser logInfo = new ServiceStateParser(state.Attribute("OnState").Value, state.Attribute("OnOperation").Value, state.Attribute("StringFormatStatus").Value, 
-                    (LogDataLevel)System.Enum.Parse(typeof(LogDataLevel), state.Attribute("Level").Value));
+                ServiceStateParser parser = new ServiceStateParser(stateNode.Attribute("OnState").Value, stateNode.Attribute("OnOperation").Value, stateNode.Attribute("StringFormatStatus").Value, 
+                    (LogDataLevel)System.Enum.Parse(typeof(LogDataLevel), stateNode.Attribute("Level").Value));
 
-                _serviceStateParsers.Add(logInfo);
+                _serviceStateParsers.Add(parser);
             }
         }
 

@@ -19,9 +19,9 @@ namespace Keysight.Uxm.Platform.Messages.Messages
 
         private readonly MsgType privateType = MsgType.BoardStatus;
 
-        public MsgBoardStatus(string nameBoard, string state, AssertState assert, List<InstrumentInfo> instruments)
+        public MsgBoardStatus(string boardName, string state, AssertState assert, List<InstrumentInfo> instruments)
         {
-            BoardName = nameBoard;
+            BoardName = boardName;
             CurrentState = state;
             Assert = assert;
             InstrumentInformation = instruments;
@@ -37,12 +37,12 @@ namespace Keysight.Uxm.Platform.Messages.Messages
             Assert = (AssertState)Enum.Parse(typeof(AssertState), assertString);
             CurrentState = root.Attribute("CurrentState").Value;
       
-            foreach (var boardStatus in root.Descendants("Instrument"))
+            foreach (var instrument in root.Descendants("Instrument"))
             {
                 InstrumentInfo info;
-                info.Name = boardStatus.Attribute("Name").Value;
-                info.OPER = Convert.ToUInt32(boardStatus.Attribute("OPER").Value);
-                info.QUEST = Convert.ToUInt32(boardStatus.Attribute("QUEST").Value);
+                info.Name = instrument.Attribute("Name").Value;
+                info.OPER = Convert.ToUInt32(instrument.Attribute("OPER").Value);
+                info.QUEST = Convert.ToUInt32(instrument.Attribute("QUEST").Value);
                 InstrumentInformation.Add(info);
             }
         }
