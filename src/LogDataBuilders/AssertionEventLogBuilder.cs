@@ -20,8 +20,7 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
         private AssertionEventLogBuilder()
         {
             _logDataFormats = new Dictionary<uint, LogData>();
-            var msgType = MsgType.AssertionEvent;
-            foreach (var node in MsgConfiguration.GetSingleNode(msgType.ToString()).Descendants("Msg"))
+            foreach (var node in MsgConfiguration.GetSingleNode(MsgType.AssertionEvent.ToString()).Descendants("Msg"))
             {
                 var data = new LogData();
                 data.Level = (LogDataLevel)Enum.Parse(typeof(LogDataLevel), node.Attribute("Level").Value);

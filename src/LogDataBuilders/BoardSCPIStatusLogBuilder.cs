@@ -81,11 +81,8 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
 
             var apt = uint.Parse(nameArray[1].Remove(0, 3));          
             var aptPosition = uint.Parse(nameArray[2].Remove(0, 3));
-         
-            var id = ((uint)boardModel << 16) | (apt << 8) | aptPosition;
-                
-           
-            return id;
+
+            return ((uint)boardModel << 16) | (apt << 8) | aptPosition;
         }
 
         struct BoardRegisterParsers

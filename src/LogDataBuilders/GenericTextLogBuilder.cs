@@ -14,8 +14,7 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
         {
             _logDataFormats = new Dictionary<uint, LogData>();
 
-            MsgType builderType = MsgType.GenericText;
-            IEnumerable<XElement> msgNodes = MsgConfiguration.GetSingleNode(builderType.ToString()).Descendants("Msg");
+            IEnumerable<XElement> msgNodes = MsgConfiguration.GetSingleNode(MsgType.GenericText.ToString()).Descendants("Msg");
 
             foreach (XElement msgNode in msgNodes)
             {

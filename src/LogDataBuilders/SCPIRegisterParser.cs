@@ -39,9 +39,7 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
         {
             foreach (BitParseInfo bitInfo in _parseInfo)
             {
-                uint tempValue = value & bitInfo.Mask;
-
-                if (tempValue > 0)
+                if ((value & bitInfo.Mask) > 0)
                 {
                     ILogData logInfo = new LogData();
 

@@ -29,7 +29,7 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
             public String Parse(byte[] eventData)
             {
                 byte[] parsedData = new byte[4];
-                Array.Copy(eventData, (long) FieldIndex, parsedData, 0L, (long) FieldLength);
+                Array.Copy(eventData, FieldIndex, parsedData, 0, FieldLength);
                 uint num = BitConverter.ToUInt32(parsedData, 0) & FieldMask;
                 if (Converter != null)
                     return Converter.Parse(num);

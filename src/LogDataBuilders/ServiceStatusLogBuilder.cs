@@ -12,8 +12,7 @@ namespace Keysight.Uxm.Platform.Messages.LogDataBuilders
 
         private ServiceStatusLogBuilder()
         {
-            MsgType builderType = MsgType.ServiceStatus;
-            XElement config = MsgConfiguration.GetSingleNode(builderType.ToString());
+            XElement config = MsgConfiguration.GetSingleNode(MsgType.ServiceStatus.ToString());
             _serviceStateParsers = new List<ServiceStateParser>();
 
             IEnumerable<XElement> stateNodes = config.Descendants("Msg");
